@@ -36,11 +36,11 @@ namespace Evmera {
             IsActive = isActive;
             AccessToken = accessToken;
             Settings = settings;
-            // Window in seconds before a resume counts as timed out. For example, timeoutDuration
-            // 60 and heartbeatDelay 10 give 50 seconds since the last successful heartbeat.
-            sessionTime = Settings.timeoutDuration - Settings.heartbeatDelay;
 
             if (isActive) {
+                // Window in seconds before a resume counts as timed out. For example, timeoutDuration
+                // 60 and heartbeatDelay 10 give 50 seconds since the last successful heartbeat.
+                sessionTime = Settings.timeoutDuration - Settings.heartbeatDelay;
                 lastHearbeatTime = DateTime.Now;
 
                 MonoBehaviourEventsHandler.OnPause += OnPause;

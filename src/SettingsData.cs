@@ -46,6 +46,11 @@ namespace Evmera {
 
         public bool debugMode;
 
+        /// <summary>
+        /// The ad server's address, ending with a slash.
+        /// </summary>
+        public string serverUrl;
+
         [HideInInspector]
         public string[] hashes = new string[3];
 

@@ -69,10 +69,33 @@ namespace Evmera {
 
         public virtual void Activate(Action onActivated) {
             this.onActivated = onActivated;
+            Load();
         }
 
         public virtual void Update(Action<UnitBehaviour> onUpdated) {
             this.onUpdated = onUpdated;
+            Load();
+        }
+
+        protected virtual void Load() { }
+
+        /// <summary>
+        /// Nothing happens when Destroy ran meanwhile or no texture came.
+        /// </summary>
+        protected void OnLoaded(Texture2D texture) {
+            if (renderer == null || texture == null) {
+                return;
+            }
+
+            SetupAppearing(texture);
+
+            if (onActivated != null) {
+                onActivated.Invoke();
+            }
+
+            if (onUpdated != null) {
+                onUpdated.Invoke(this);
+            }
         }
 
         public virtual bool IsInteractable() {

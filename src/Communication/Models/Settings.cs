@@ -1,0 +1,9 @@
+using System;
+
+namespace Evmera.Communication.Models {
+    [Serializable]
+    internal class Settings {
+        public float timeoutDuration;
+        public float heartbeatDelay;
+    }
+}

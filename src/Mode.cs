@@ -1,0 +1,9 @@
+namespace Evmera {
+    internal static class Mode {
+        public static SDKMode mode {
+            get {
+                return SettingsData.Instance.platform;
+            }
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Evmera.Communication;
+
+using UnityEngine;
+
+namespace Evmera {
+    internal class UnitImageBehaviour : UnitBehaviour {
+        public UnitImageBehaviour(string id, ResourceData resourceData, GameObject gameObject, Unit.Configuration config) : base(id, resourceData, gameObject, config) {
+        }
+
+        protected override void Load() {
+            CommunicationManager.GetTexture(resourceData.Url, OnLoaded);
+        }
+    }
+}
