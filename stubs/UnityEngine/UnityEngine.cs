@@ -344,8 +344,12 @@ namespace UnityEngine {
         // As unloading a scene does.
         public static void Clear() {
             Send("OnDestroy");
-            Active().ForEach(c => c.destroyed = true);
-            GameObject.scene.ForEach(o => o.destroyed = true);
+
+            foreach (GameObject gameObject in GameObject.scene) {
+                gameObject.destroyed = true;
+                gameObject.components.ForEach(c => c.destroyed = true);
+            }
+
             GameObject.scene.Clear();
         }
 
