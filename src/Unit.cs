@@ -328,9 +328,8 @@ namespace Evmera {
         }
 
         /// <summary>
-        /// The old id is unsubscribed while its behaviour is current, then the old behaviour is
-        /// destroyed and replaced before the event, so OnUpdated carries the new id and TintManager
-        /// re-keys to it.
+        /// The old behaviour is destroyed and replaced before the event, so OnUpdated carries the
+        /// new id and TintManager re-keys to it.
         /// </summary>
         private void Updated(UnitBehaviour newBehaviour) {
             Unsubscribe();

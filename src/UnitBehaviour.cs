@@ -47,6 +47,7 @@ namespace Evmera {
             Color color = renderer.material.GetColor("_Color");
             float glossiness = renderer.material.GetFloat("_Glossiness");
             float metallic = renderer.material.GetFloat("_Metallic");
+            UnityEngine.Object.Destroy(renderer.material);
             renderer.material = new Material(AssetsManager.GetAsset<Shader>("Shaders/AdShader"));
             renderer.material.SetColor("_Color", color);
             renderer.material.SetFloat("_Glossiness", glossiness);

@@ -25,6 +25,10 @@ namespace UnityEngine {
         public static bool operator !=(Object a, Object b) {
             return (a == b) == false;
         }
+
+        public static void Destroy(Object obj) {
+            obj.destroyed = true;
+        }
     }
 
     public sealed class GameObject : Object {
