@@ -46,7 +46,6 @@ namespace Evmera {
             item.id = id;
             item.OnElapsed += callback;
             items.Add(item);
-            return;
         }
 
         

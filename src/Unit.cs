@@ -77,8 +77,7 @@ namespace Evmera {
             /// </summary>
             public UnitType unitType {
                 get {
-                    int index = (int)tagsIndexies[0];
-                    return (UnitType)Enum.GetValues(typeof(UnitType)).GetValue(index);
+                    return (UnitType)Enum.GetValues(typeof(UnitType)).GetValue(tagsIndexies[0]);
                 }
             }
 
@@ -258,7 +257,7 @@ namespace Evmera {
                 return;
             }
 
-            isSubscribed = !isSubscribed;     
+            isSubscribed = true;
             Checks.TargetsManager.Subscribe(id, gameObject, renderer.material);
             Checks.ResultsManager.Subscribe(id);
         }
@@ -268,7 +267,7 @@ namespace Evmera {
                 return;
             }
 
-            isSubscribed = !isSubscribed;
+            isSubscribed = false;
             Checks.TargetsManager.Unsubscribe(id);
             Checks.ResultsManager.Unsubscribe(id);
         }
