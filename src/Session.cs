@@ -11,7 +11,7 @@ namespace Evmera {
         
         public static Settings Settings { get; private set; }
         
-        private static DateTime lastHearbeatTime;
+        private static DateTime lastHeartbeatTime;
         private static double sessionTime;
 
         public static event Action OnSessionRestart;
@@ -19,7 +19,7 @@ namespace Evmera {
         public static event Action<bool> onActivated;
 
         static Session() {
-            lastHearbeatTime = DateTime.Now;
+            lastHeartbeatTime = DateTime.Now;
         }
 
         public static void Activate() {
@@ -41,12 +41,12 @@ namespace Evmera {
                 // Window in seconds before a resume counts as timed out. For example, timeoutDuration
                 // 60 and heartbeatDelay 10 give 50 seconds since the last successful heartbeat.
                 sessionTime = Settings.timeoutDuration - Settings.heartbeatDelay;
-                lastHearbeatTime = DateTime.Now;
+                lastHeartbeatTime = DateTime.Now;
 
                 MonoBehaviourEventsHandler.OnPause += OnPause;
                 MonoBehaviourEventsHandler.OnFocus += OnFocus;
 
-                CommunicationManager.Hearbeat(accessToken, OnHearbeat);
+                CommunicationManager.Heartbeat(accessToken, OnHeartbeat);
             }
 
             if (onActivated != null) {
@@ -58,14 +58,14 @@ namespace Evmera {
         /// Each successful heartbeat requests the next one, and a failed one restarts the session.
         /// The IsActive check ends the chain once Deactivate has run.
         /// </summary>
-        private static void OnHearbeat(bool complete) {
+        private static void OnHeartbeat(bool complete) {
             if (IsActive == false) {
                 return;
             }
             
             if (complete == true) {
-                lastHearbeatTime = DateTime.Now;
-                CommunicationManager.Hearbeat(AccessToken, OnHearbeat);
+                lastHeartbeatTime = DateTime.Now;
+                CommunicationManager.Heartbeat(AccessToken, OnHeartbeat);
             }
             else {
                 RestartSession();
@@ -104,7 +104,7 @@ namespace Evmera {
         /// The time must be strictly greater than sessionTime.
         /// </summary>
         private static bool CheckSessionTimeoutAfterSleep() {
-            return (DateTime.Now - lastHearbeatTime).TotalSeconds > sessionTime;
+            return (DateTime.Now - lastHeartbeatTime).TotalSeconds > sessionTime;
         }
     }
 }

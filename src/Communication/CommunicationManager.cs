@@ -31,7 +31,7 @@ namespace Evmera.Communication {
         /// <summary>
         /// A heartbeat whose session has ended or restarted during its wait is dropped.
         /// </summary>
-        public static void Hearbeat(string accessToken, Action<bool> callback) {
+        public static void Heartbeat(string accessToken, Action<bool> callback) {
             Timer.AddItem(Session.Settings.heartbeatDelay, accessToken, (string id) => {
                 if (Session.IsActive == false || id != Session.AccessToken) {
                     return;
